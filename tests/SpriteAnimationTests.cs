@@ -101,6 +101,18 @@ namespace GameLogic.Tests
         }
 
         [Fact]
+        public void DrawOrderIsTheMeshRenderers()
+        {
+            SpriteAnimatioin animation = NewSpriteAnimation();
+            animation.sortingLayerName = "Characters";
+            animation.sortingOrder = 5;
+            Assert.Equal("Characters", animation.mMeshRenderer.sortingLayerName);
+            Assert.Equal(5, animation.mMeshRenderer.sortingOrder);
+            animation.mMeshRenderer.sortingOrder = 7;
+            Assert.Equal(7, animation.sortingOrder);
+        }
+
+        [Fact]
         public void ReleaseAndDestroyHideTheRenderer()
         {
             SpriteAnimatioin animation = NewSpriteAnimation();
