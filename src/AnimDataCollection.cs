@@ -59,6 +59,7 @@ namespace GameLogic
             {
                 animLengthMap = new Dictionary<string, float>();
             }
+            animLengthMap.Clear();
             if (mAnimationClipList!=null)
             {
                 for (int i = 0; i < mAnimationClipList.Count; i++)

@@ -355,7 +355,7 @@ namespace GameLogic
             sharedMesh.vertices = new Vector3[]
             {
                 new Vector3(-0.5f, -0.5f, 0),   //l d
-                new Vector3(0.5f, 0, 0),     //r d
+                new Vector3(0.5f, -0.5f, 0),     //r d
                 new Vector3(-0.5f, 0.5f, 0),     //l u
                 new Vector3(0.5f, 0.5f, 0),     //r u
             };

@@ -28,5 +28,17 @@ namespace GameLogic.Tests
             Assert.False(atlas.IsExistAnim("idle"));
             Assert.Equal(2f, atlas.GetAnimLength("walk"));
         }
+
+        [Fact]
+        public void GetAnimLengthSeesTheClipListOfASecondInitData()
+        {
+            AnimDataCollection atlas = new GameObject("atlas").AddComponent<AnimDataCollection>();
+            atlas.InitData("hero", null, new List<Texture2D>(), new[] { new AnimationClip { name = "run", length = 0.5f } });
+            Assert.Equal(0.5f, atlas.GetAnimLength("run"));
+
+            atlas.InitData("hero", null, new List<Texture2D>(), new[] { new AnimationClip { name = "walk", length = 1f }, new AnimationClip { name = "walk", length = 2f } });
+            Assert.Equal(2f, atlas.GetAnimLength("walk"));
+            Assert.Equal(-1f, atlas.GetAnimLength("run"));
+        }
     }
 }

@@ -113,6 +113,16 @@ namespace GameLogic.Tests
         }
 
         [Fact]
+        public void AComponentWithoutAMeshGetsItsOwnUnitQuad()
+        {
+            Mesh mesh = NewSpriteAnimation().mMeshFileter.sharedMesh;
+            Assert.NotSame(mesh, NewSpriteAnimation().mMeshFileter.sharedMesh);
+            AssertNear(new[] { -0.5f, -0.5f, 0.5f, -0.5f, -0.5f, 0.5f, 0.5f, 0.5f }, mesh.vertices.SelectMany(v => new[] { v.x, v.y }));
+            Assert.Equal(new[] { 0, 1, 2, 1, 3, 2 }, mesh.triangles);
+            AssertNear(new[] { 0f, 0, 1, 0, 0, 1, 1, 1 }, mesh.uv.SelectMany(uv => new[] { uv.x, uv.y }));
+        }
+
+        [Fact]
         public void ReleaseAndDestroyHideTheRenderer()
         {
             SpriteAnimatioin animation = NewSpriteAnimation();
