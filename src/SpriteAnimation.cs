@@ -153,8 +153,8 @@ namespace GameLogic
             this.Alpha = value;
         }
         /// <summary>
-        /// Materials are dropped from the cache, then the sprite is cleared so the redraw hides the
-        /// renderer.
+        /// Materials are destroyed and dropped from the cache, then the sprite is cleared so the
+        /// redraw hides the renderer.
         /// </summary>
         public void release()
         {
@@ -397,6 +397,7 @@ namespace GameLogic
 
         public bool Release()
         {
+            Object.Destroy(this.mMat);
             return true;
         }
     }

@@ -11,6 +11,7 @@ namespace UnityEngine
     {
         private static int sNextId;
         private readonly int mId = ++sNextId;
+        private bool mDestroyed;
 
         public virtual string name { get; set; }
 
@@ -21,18 +22,23 @@ namespace UnityEngine
 
         /// <summary>
         /// Immediate, not at the end of the frame: a component's OnDestroy runs, or every component's of a
-        /// GameObject.
+        /// GameObject; from then on the object compares equal to null.
         /// </summary>
         public static void Destroy(Object obj)
         {
             GameObject gameObject = obj as GameObject;
             if (gameObject != null)
             {
+                // Every OnDestroy runs while the object's other components still stand, as in Unity.
                 foreach (Component component in gameObject.mComponents.ToArray())
                 {
-                    Destroy(component);
+                    SendMessage(component, "OnDestroy");
                 }
-                return;
+                foreach (Component component in gameObject.mComponents)
+                {
+                    component.mDestroyed = true;
+                }
+                gameObject.mComponents.Clear();
             }
             Component destroyed = obj as Component;
             if (destroyed != null)
@@ -40,6 +46,29 @@ namespace UnityEngine
                 destroyed.gameObject.mComponents.Remove(destroyed);
                 SendMessage(destroyed, "OnDestroy");
             }
+            obj.mDestroyed = true;
+        }
+
+        public static bool operator ==(Object lhs, Object rhs)
+        {
+            bool lhsNull = (object)lhs == null || lhs.mDestroyed;
+            bool rhsNull = (object)rhs == null || rhs.mDestroyed;
+            return lhsNull || rhsNull ? lhsNull && rhsNull : ReferenceEquals(lhs, rhs);
+        }
+
+        public static bool operator !=(Object lhs, Object rhs)
+        {
+            return !(lhs == rhs);
+        }
+
+        public override bool Equals(object other)
+        {
+            return this == other as Object;
+        }
+
+        public override int GetHashCode()
+        {
+            return this.mId;
         }
 
         internal static void SendMessage(Component component, string method)

@@ -128,10 +128,12 @@ namespace GameLogic.Tests
             SpriteAnimatioin animation = NewSpriteAnimation();
             Sprite sprite = Sprite.Create(this.mFirst, new Rect(0, 0, 64, 32), new Vector2(0.5f, 0));
             animation.sprite = sprite;
+            Material material = animation.mMeshRenderer.sharedMaterial;
             animation.release();
             Assert.False(animation.mMeshRenderer.enabled);
             Assert.Null(animation.mMeshRenderer.sharedMaterial);
             Assert.Empty(animation.mDicMaterial);
+            Assert.True(material == null);
 
             animation.sprite = sprite;
             Assert.True(animation.mMeshRenderer.enabled);
