@@ -229,15 +229,15 @@ namespace GameLogic
             {
                 if (nowTexture != null)
                 {
-                    MaterialData mDataNow = null;
+                    MaterialData materialData = null;
                     int id = nowTexture.GetInstanceID();
-                    if (!spriteAnimation.mDicMaterial.TryGetValue(id , out mDataNow))
+                    if (!spriteAnimation.mDicMaterial.TryGetValue(id , out materialData))
                     {
-                        mDataNow = new MaterialData(new Material(this.mMatOri));
-                        spriteAnimation.mDicMaterial.Add(id, mDataNow);
+                        materialData = new MaterialData(new Material(this.mMatOri));
+                        spriteAnimation.mDicMaterial.Add(id, materialData);
                     }
-                    mDataNow.mMat.mainTexture = nowTexture;
-                    spriteAnimation.mMeshRenderer.sharedMaterial = mDataNow.mMat;
+                    materialData.mMat.mainTexture = nowTexture;
+                    spriteAnimation.mMeshRenderer.sharedMaterial = materialData.mMat;
                 }
                 else
                 {
@@ -301,8 +301,8 @@ namespace GameLogic
 
             // Texture size in pixels; dividing the sprite rect by it gives UVs. For a 64x32 rect
             // at (128,0) on a 256x256 texture, u runs 0.5 to 0.75 and v 0 to 0.125.
-            Vector2 invSize = new Vector2(texture.width, texture.height);
-            Vector4 outer = new Vector4(rect.x / invSize.x, (rect.x + rect.width) / invSize.x, rect.y / invSize.y, (rect.y + rect.height) / invSize.y);
+            Vector2 textureSize = new Vector2(texture.width, texture.height);
+            Vector4 outer = new Vector4(rect.x / textureSize.x, (rect.x + rect.width) / textureSize.x, rect.y / textureSize.y, (rect.y + rect.height) / textureSize.y);
 
             mUV[0] = new Vector2(outer.x, outer.z);  //l d
             mUV[1] = new Vector2(outer.y, outer.z);  //r d
