@@ -83,7 +83,7 @@ namespace GameLogic
         /// The name set is built once on first call and never refreshed; call Dispose after
         /// InitData to make it see a new clip list. Throws if the clip list is null.
         /// </summary>
-        public bool IsExistAnim(string cMCName)
+        public bool IsExistAnim(string name)
         {
             if (animNameDic == null)
             {
@@ -102,7 +102,7 @@ namespace GameLogic
                     }
                 }
             }
-            return animNameDic.ContainsKey(cMCName);
+            return animNameDic.ContainsKey(name);
         }
         /// <summary>
         /// Drops both lookup caches so the next query rebuilds them.
